@@ -6,7 +6,7 @@ namespace Xamarin.Essentials
 {
     public static class FileSystem
     {
-        static string appDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MyMaths");
+        static string appDataDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MyMaths");
 
         // Made if missing; a test may point it elsewhere.
         public static string AppDataDirectory

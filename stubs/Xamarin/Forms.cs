@@ -295,9 +295,10 @@ namespace Xamarin.Forms
     {
         public static Shell Current => Application.Current?.MainPage as Shell;
 
+        ShellContent currentItem;
+
         public IList<ShellContent> Items { get; } = new List<ShellContent>();
-        public ShellContent CurrentItem { get; private set; }
-        public Page CurrentPage => CurrentItem?.Page?.Navigation.NavigationStack.Last();
+        public Page CurrentPage => currentItem?.Page?.Navigation.NavigationStack.Last();
 
         public Task GoToAsync(string route)
         {
@@ -308,16 +309,16 @@ namespace Xamarin.Forms
         // The shell opens on its first item.
         protected override void OnAppearing()
         {
-            if (CurrentItem == null)
+            if (currentItem == null)
                 Show(Items[0]);
         }
 
         // A page is made from its template when it first shows; while it is made, it may go elsewhere.
         void Show(ShellContent item)
         {
-            CurrentItem = item;
+            currentItem = item;
             item.Page = item.Page ?? (Page)item.ContentTemplate.CreateContent();
-            if (CurrentItem == item)
+            if (currentItem == item)
                 CurrentPage.SendAppearing();
         }
     }
