@@ -19,11 +19,10 @@ namespace MyMaths.Tests
     // Each test starts the App as the host does, on a data folder of its own.
     public class AppTests
     {
-        static string Start(string folder = null)
+        static void Start(string folder = null)
         {
             FileSystem.AppDataDirectory = folder ?? Directory.CreateTempSubdirectory().FullName;
             new App();
-            return FileSystem.AppDataDirectory;
         }
 
         static Page Shown => Shell.Current.CurrentPage;
@@ -123,14 +122,19 @@ namespace MyMaths.Tests
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
-            Play(View<Button>(0));
-
-            for (var game = 1; game <= 10; game++)
+            try
             {
-                Assert.Equal($"Game {game} / 10", Shown.Title);
-                Answer(right: true);
+                Play(View<Button>(0));
+                for (var game = 1; game <= 10; game++)
+                {
+                    Assert.Equal($"Game {game} / 10", Shown.Title);
+                    Answer(right: true);
+                }
             }
-            Console.SetOut(console);
+            finally
+            {
+                Console.SetOut(console);
+            }
 
             Assert.Contains("[Congratulations on your new level] You have won as many as 10 correct answers out of 10 [OK]", output.ToString());
             Assert.IsType<BoardPage>(Shown);
