@@ -200,6 +200,15 @@ namespace MyMaths.Tests
             Assert.True(game.Equation.IsCorrect);
             game.Validate(Convert.ToDecimal(answers.First(answer => answer != game.Equation.Result.ToString())));
             Assert.False(game.Equation.IsCorrect);
+
+            // At class 1 level 1 both numbers are 1: the six answers still differ.
+            App.DataStore.ProfileClass = Class.One;
+            App.DataStore.ProfileLevel = Level.One;
+            for (var play = 0; play < 10; play++)
+            {
+                game = new GameViewModel(PlayMode.Zombie);
+                Assert.Equal(6, new[] { game.Answer1, game.Answer2, game.Answer3, game.Answer4, game.Answer5, game.Answer6 }.Distinct().Count());
+            }
         }
     }
 }

@@ -95,9 +95,9 @@ namespace MyMaths.ViewModels
             decimal validResult = GetResult();
             int seed = Convert.ToInt32(Math.Abs(Equation.Number1 - Equation.Number2));
 
-            if ( seed < 3 )
+            if ( seed < 4 )
             {
-                seed = App.Random.Next(1, 5);
+                seed = App.Random.Next(4, 8);
             }
 
             answers = new List<decimal>();
