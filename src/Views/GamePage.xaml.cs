@@ -4,34 +4,38 @@ namespace MyMaths.Views {
     using System.Threading.Tasks;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
+    using Microsoft.AppCenter.Analytics;
+    using MyMaths.Models;
+    using MyMaths.Resources;
+    using MyMaths.ViewModels;
     
     
-    [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class GamePage : Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GamePage : ContentPage {
         
-        private MyMaths.Models.PlayMode Mode;
+        private PlayMode Mode;
         
-        private MyMaths.ViewModels.GameViewModel viewModel;
+        private GameViewModel viewModel;
         
         private void ResetContext() {
-            this.BindingContext = viewModel = new MyMaths.ViewModels.GameViewModel(Mode);
+            BindingContext = viewModel = new GameViewModel(Mode);
             Task.Run(async () => await App.DataStore.AddAsync(viewModel.Equation));
         }
 
-        public GamePage(MyMaths.Models.PlayMode mode = MyMaths.Models.PlayMode.Challenge) {
+        public GamePage(PlayMode mode = PlayMode.Challenge) {
             System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InstalledUICulture;
-            this.Mode = mode;
-            this.InitializeComponent();
-            this.ResetContext();
-            this.WrongMarkImage.IsVisible = false;
-            this.RightMarkImage.IsVisible = false;
+            Mode = mode;
+            InitializeComponent();
+            ResetContext();
+            WrongMarkImage.IsVisible = false;
+            RightMarkImage.IsVisible = false;
         }
         
-        private async void Button_Clicked(object sender, System.EventArgs e) {
-            Button s = ((Button)(sender));
-            viewModel.Validate(Convert.ToDecimal(s.Text));
+        private async void Button_Clicked(object sender, EventArgs e) {
+            Button button = (Button)sender;
+            viewModel.Validate(Convert.ToDecimal(button.Text));
             try {
-                Microsoft.AppCenter.Analytics.Analytics.TrackEvent($"{Mode}", new System.Collections.Generic.Dictionary<string, string> {
+                Analytics.TrackEvent($"{Mode}", new Dictionary<string, string> {
                         { "Device", viewModel.Equation.Device },
                         { "Profile", viewModel.Equation.Profile },
                         { "Number1", $"{viewModel.Equation.Number1}" },
@@ -56,9 +60,9 @@ namespace MyMaths.Views {
                 await WrongMarkImage.FadeTo(0, length: 1000);
                 App.DataStore.MarkWrong(Mode);
             }
-            if (Mode == MyMaths.Models.PlayMode.Challenge && App.DataStore.IsChallengeFinished()) {
+            if (Mode == PlayMode.Challenge && App.DataStore.IsChallengeFinished()) {
                 App.DataStore.FinishChallenge();
-                await DisplayAlert(viewModel.ChallengeTitle, viewModel.ChallengeMessage, MyMaths.Resources.AppResources.GameOKButtonText);
+                await DisplayAlert(viewModel.ChallengeTitle, viewModel.ChallengeMessage, AppResources.GameOKButtonText);
                 await Navigation.PopAsync();
             }
             ResetContext();
